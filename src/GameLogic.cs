@@ -27,6 +27,7 @@ public class GameLogic : MonoBehaviour
 
     private GameObject[] freePopArray = new GameObject[10];
     private GameObject[] popArray = new GameObject[20];
+    private GameObject[] tileArray = new GameObject[mapsize * mapsize];
 
     public int population;
     public int freePopulation = 3;
@@ -141,6 +142,6 @@ public class GameLogic : MonoBehaviour
     }
 
     public void AddTileToArray(GameObject tile, int place) {
-
+        tileArray[place] = tile;
     }
 }
