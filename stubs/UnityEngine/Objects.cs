@@ -131,8 +131,9 @@ namespace UnityEngine
         // Start before a behaviour's first Update, then every Update, then the invokes come due.
         public static void Frame()
         {
-            for (var fresh = Behaviours().Where(b => !b.started); fresh.Any(); fresh = Behaviours().Where(b => !b.started))
-                foreach (var behaviour in fresh.ToList())
+            List<MonoBehaviour> fresh;
+            while ((fresh = Behaviours().Where(b => !b.started).ToList()).Count > 0)
+                foreach (var behaviour in fresh)
                 {
                     behaviour.started = true;
                     Send(behaviour, "Start");
