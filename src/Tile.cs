@@ -47,8 +47,8 @@ public class Tile : MonoBehaviour {
     }
 
     public void IncreaseZoning() {
-        if(zoning == 0) {
-            // A marker is only made when zoning leaves zero.
+        if(marker == null) {
+            // A marker is only made when the tile has none up.
             marker = GameObject.Instantiate(GameLogic.Instance.clickMarker, gameObject.transform.position, Quaternion.identity, gameObject.transform);
         }
         // One click adds 3 and Sprawl removes 1 per wave, so a click keeps a tile zoned for three

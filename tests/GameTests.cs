@@ -99,6 +99,9 @@ public class GameTests
         Round();
         Round();
         Assert.Equal((0, 'x'), (tile.GetZoning(), Drawn(tile)));
+        // A click now keeps the marker that is still up.
+        tile.IncreaseZoning();
+        for (int i = 0; i < 3; i++) Round();
         Round();
         Assert.Equal('1', Drawn(tile));
 
