@@ -29,20 +29,20 @@ public class Tile : MonoBehaviour {
     private void GetNeighbourTiles() {
         // Probes one unit right, down, left and up from the point (x + 0.5, y - 0.5); edge tiles
         // end up with fewer than four neighbours.
-        Vector3 rightDirection = new Vector3(transform.position.x + 1.5f, transform.position.y - 0.5f);
-        RaycastHit2D rightHit = Physics2D.Raycast(rightDirection, Vector2.zero);
+        Vector3 rightPoint = new Vector3(transform.position.x + 1.5f, transform.position.y - 0.5f);
+        RaycastHit2D rightHit = Physics2D.Raycast(rightPoint, Vector2.zero);
         if(rightHit.collider != null) { neighbourTiles.Add(rightHit.collider.gameObject); }
 
-        Vector3 downDirection = new Vector3(transform.position.x + 0.5f, transform.position.y - 1.5f);
-        RaycastHit2D downHit = Physics2D.Raycast(downDirection, Vector2.zero);
+        Vector3 downPoint = new Vector3(transform.position.x + 0.5f, transform.position.y - 1.5f);
+        RaycastHit2D downHit = Physics2D.Raycast(downPoint, Vector2.zero);
         if(downHit.collider != null) { neighbourTiles.Add(downHit.collider.gameObject); }
 
-        Vector3 leftDirection = new Vector3(transform.position.x - 0.5f, transform.position.y - 0.5f);
-        RaycastHit2D leftHit = Physics2D.Raycast(leftDirection, Vector2.zero);
+        Vector3 leftPoint = new Vector3(transform.position.x - 0.5f, transform.position.y - 0.5f);
+        RaycastHit2D leftHit = Physics2D.Raycast(leftPoint, Vector2.zero);
         if (leftHit.collider != null) { neighbourTiles.Add(leftHit.collider.gameObject); }
 
-        Vector3 upDirection = new Vector3(transform.position.x + 0.5f, transform.position.y + 0.5f);
-        RaycastHit2D upHit = Physics2D.Raycast(upDirection, Vector2.zero);
+        Vector3 upPoint = new Vector3(transform.position.x + 0.5f, transform.position.y + 0.5f);
+        RaycastHit2D upHit = Physics2D.Raycast(upPoint, Vector2.zero);
         if(upHit.collider != null) { neighbourTiles.Add(upHit.collider.gameObject); }
     }
 
