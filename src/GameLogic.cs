@@ -73,15 +73,15 @@ public class GameLogic : MonoBehaviour
     }
 
     private void Update() {
-        foreach(GameObject i in freePopArray) {
-            i.SetActive(false);
+        foreach(GameObject icon in freePopArray) {
+            icon.SetActive(false);
         } for(int i = 0; i < freePopulation; i++) {
             if(i < freePopArray.Length) {
                 freePopArray[i].SetActive(true);
             }
         }
-        foreach(GameObject i in popArray) {
-            i.SetActive(false);
+        foreach(GameObject icon in popArray) {
+            icon.SetActive(false);
         } for(int i = 0; i < population/5; i++) {
             popArray[i].SetActive(true);
         }

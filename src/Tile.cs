@@ -101,8 +101,8 @@ public class Tile : MonoBehaviour {
             if(tier > 0) {
                 // add up values of neighbours
                 int value = 0;
-                foreach(GameObject i in neighbourTiles) {
-                    value += i.GetComponent<Tile>().GetTier();
+                foreach(GameObject neighbour in neighbourTiles) {
+                    value += neighbour.GetComponent<Tile>().GetTier();
                 }
                 // Value is the neighbours' tiers plus this tile's zoning, e.g. three tier-2
                 // neighbours and zoning 3 give 9.
@@ -135,8 +135,8 @@ public class Tile : MonoBehaviour {
 
             } else {
                 int value = 0;
-                foreach(GameObject i in neighbourTiles) {
-                    value += i.GetComponent<Tile>().GetTier();
+                foreach(GameObject neighbour in neighbourTiles) {
+                    value += neighbour.GetComponent<Tile>().GetTier();
                 }
                 value += GetZoning();
 
